@@ -1,0 +1,36 @@
+using System.Security.Permissions;
+
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.ComponentModel.Design.Serialization;
+
+namespace Syderel.D
+{
+    public class CoolForm : HtmlForm
+    {
+        protected override void RenderAttributes(HtmlTextWriter writer)
+        {
+            // Method is removed before the collection renders so it is written only once.
+            writer.WriteAttribute("method", this.Method);
+            this.Attributes.Remove("method");
+            this.Attributes.Render(writer);
+            // Action is the raw request address, so the form posts back to the same path and
+            // query.
+            string sstr2 = this.Context.Request.RawUrl.ToString();
+                  
+            string sstr = this.Context.Request.Url.ToString();
+            sstr=sstr.Replace(".aspx","");  
+           
+            if (sstr2 != null)
+                writer.WriteAttribute("action", sstr2, true);
+            this.Attributes.Remove("action");
+            writer.WriteAttribute("name", sstr, true);
+            this.Attributes.Remove("name");
+            // The id is written only when an ID is set.
+            if (this.ID != null)
+                writer.WriteAttribute("id", this.ClientID);
+        
+        }
+    }
+}
