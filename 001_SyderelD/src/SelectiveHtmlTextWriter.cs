@@ -26,8 +26,8 @@ namespace Syderel.D {
 
 			String newValue = value;
 			SubstituteValueEventArgs e = new SubstituteValueEventArgs(name, value);
-			// With listeners attached and no cancel, the written value is NewValue, not the
-			// original, so a listener must set it.
+			// With listeners attached and no cancel, the written value is NewValue, which starts
+			// as the original.
 			if (m_WritingAttribute != null) {
 				m_WritingAttribute(this, e);
 				if (e.Cancel == false)

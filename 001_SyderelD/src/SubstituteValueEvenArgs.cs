@@ -14,12 +14,13 @@ namespace Syderel.D
         private String m_value;
         
         /// <summary>
-        /// Stays null until a listener sets it.
+        /// Starts as the attribute's own value until a listener replaces it.
         /// </summary>
         private String m_newvalue;
         public SubstituteValueEventArgs(String name, String value) : base() {
             m_name = name;
             m_value= value;
+            m_newvalue = value;
         }
 
         public bool Cancel {

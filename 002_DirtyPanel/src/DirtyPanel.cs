@@ -17,6 +17,12 @@ namespace DirtyPanel
             set { _onLeaveMessage = value; }
         }
 
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            Page.RegisterRequiresControlState(this);
+        }
+
         protected override object SaveControlState()
         {
             object[] obj = new object[2];
