@@ -40,6 +40,7 @@
             <asp:CheckBox ID="check" runat="server" />
             <asp:RadioButton ID="red" GroupName="colour" Checked="true" runat="server" />
             <asp:RadioButton ID="blue" GroupName="colour" runat="server" />
+            <asp:TextBox ID="note" runat="server" Visible="false" />
             <asp:Button ID="save" Text="Save" OnClick="Save_Click" runat="server" />
         </dp:DirtyPanel>
     </sd:CoolForm>

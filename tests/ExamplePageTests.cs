@@ -47,6 +47,8 @@ namespace Tests
             Assert.Contains("controls[2] = 'check';values[2] = true;", page);
             Assert.Contains("controls[3] = 'red';values[3] = false;", page);
             Assert.Contains("controls[4] = 'blue';values[4] = true;", page);
+            // The hidden note field is not rendered, so it is not listed.
+            Assert.DoesNotContain("'note'", page);
         }
 
         [Fact]

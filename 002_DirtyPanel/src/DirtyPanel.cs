@@ -84,6 +84,10 @@ namespace DirtyPanel
 
         private void RegisterControl(Control control, Dictionary<string, string> controls)
         {            
+            //A control that is not visible is not rendered, so the script would find no element for it
+            if (!control.Visible)
+                return;
+
             //Check if container control and recurse through all the children
             if (control.HasControls())
             {
