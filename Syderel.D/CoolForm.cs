@@ -17,15 +17,15 @@ namespace Syderel.D
             this.Attributes.Render(writer);
             // Action is the raw request address, so the form posts back to the same path and
             // query.
-            string sstr2 = this.Context.Request.RawUrl.ToString();
+            string rawUrl = this.Context.Request.RawUrl;
                   
-            string sstr = this.Context.Request.Url.ToString();
-            sstr=sstr.Replace(".aspx","");  
+            string formName = this.Context.Request.Url.ToString();
+            formName = formName.Replace(".aspx", "");
            
-            if (sstr2 != null)
-                writer.WriteAttribute("action", sstr2, true);
+            if (rawUrl != null)
+                writer.WriteAttribute("action", rawUrl, true);
             this.Attributes.Remove("action");
-            writer.WriteAttribute("name", sstr, true);
+            writer.WriteAttribute("name", formName, true);
             this.Attributes.Remove("name");
             // The id is written only when an ID is set.
             if (this.ID != null)
