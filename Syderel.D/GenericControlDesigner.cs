@@ -15,11 +15,7 @@ namespace Syderel.D {
 	    /// </summary>
 	    protected override string GetErrorDesignTimeHtml(Exception e)
         {
-            string str;
-            {
-                str = (("<span style=\"font-weight:bold; color:Red; \">hello" + e.Message) + "<br>" + e.StackTrace) + "</span>";
-            }
-            return CreatePlaceHolderDesignTimeHtml(str);
+            return CreatePlaceHolderDesignTimeHtml("<span style=\"font-weight:bold; color:Red; \">hello" + e.Message + "<br>" + e.StackTrace + "</span>");
         }
     }
 }
