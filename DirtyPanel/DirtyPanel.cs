@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Anthem;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 

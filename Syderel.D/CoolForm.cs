@@ -1,9 +1,5 @@
-using System.Security.Permissions;
-
-using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using System.ComponentModel.Design.Serialization;
 
 namespace Syderel.D
 {

@@ -1,7 +1,4 @@
 using System;
-
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
 using System.Web.UI.Design;
 
 namespace Syderel.D {
